@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class MagicMenuEscape : MagicMenu
+{
+	protected override void Action()
+	{
+		if(mainMgr.isBattle==false) {
+			string s="Can only be used during battle.";
+			if(Application.systemLanguage==SystemLanguage.Japanese) {
+				s="戦闘中しか使用できません";
+			}
+			mainMgr.ShowHeadRightBase(string.Empty,s);
+			return;
+		}
+		Sound.PlaySe("se_mescape",20);
+		// Escape speed is 50 minus num_item[59], never below 1.
+		long ad=50-mainMgr.num_item[59];
+		if(ad<=1) {
+			ad=1;
+		}
+		mainMgr.isForcedMoveFade=true;
+		mainMgr.MoveSlow("back",(int)ad);
+		mainMgr.DispIcon("IconBack2");
+		goNotActive();
+	}
+
+	protected override void setSpanTicks()
+	{
+		// Each num_item[53] takes a second off the cooldown, with 0 as the floor.
+		spanSecond=spanSecondOrg-mainMgr.num_item[53];
+		if(spanSecond<=0) {
+			spanSecond=0;
+		}
+		base.setSpanTicks();
+	}
+}
