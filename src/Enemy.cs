@@ -99,6 +99,7 @@ public class Enemy : MonoBehaviour
 				// removes 10, leaving 4990.
 				long num=(long)(((double)temp_hp/10000d)*mainMgr.num_item[44]);
 				temp_hp=temp_hp-num;
+				enemy_code=((string)dr["enemy_code"]);
 				enemyName=((string)dr["name_en"]);
 				level=Convert.ToInt64(dr["level"]);
 				hp_max=temp_hp;
