@@ -58,14 +58,14 @@ public static class Program
 		}
 	}
 
-	// An object by its path ("Stage", "MenuBtnItem"), else the first thing on the stage whose name
-	// starts with the word ("Enemy", "Item001", "PartsTreasure").
+	// The first thing on the stage whose name starts with the word ("Enemy", "Old", "PartsTreasure"),
+	// else an object by its path ("Stage", "MenuBtnItem").
 	private static GameObject Find(string name)
 	{
-		GameObject obj = GameObject.Find(name);
-		if (obj) return obj;
 		foreach (Transform tr in GameObject.Find("Stage").transform)
 			if (tr.name.StartsWith(name)) return tr.gameObject;
+		GameObject obj = GameObject.Find(name);
+		if (obj) return obj;
 		throw new ArgumentException("nothing called " + name);
 	}
 
