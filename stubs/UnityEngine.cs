@@ -285,7 +285,7 @@ namespace UnityEngine
 			for (int n = 0; n < count; n++)
 			{
 				List<MonoBehaviour> list = Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
-				foreach (MonoBehaviour b in list) if (Live(b) && !b.started) { b.started = true; Call(b, "Start"); }
+				StartPending(list);
 				foreach (MonoBehaviour b in list) if (Live(b) && b.started) Call(b, "FixedUpdate");
 				foreach (MonoBehaviour b in list) if (Live(b) && b.started) Call(b, "Update");
 				foreach (Object o in pendingDestroy.ToList()) Remove(o);
@@ -293,9 +293,17 @@ namespace UnityEngine
 			}
 		}
 
+		// As in a frame, the behaviours that have not started get their Start before the input reaches anything.
+		static void StartPending(List<MonoBehaviour> list)
+		{
+			foreach (MonoBehaviour b in list) if (Live(b) && !b.started) { b.started = true; Call(b, "Start"); }
+		}
+
+		static void StartPending() { StartPending(Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList()); }
+
 		public static void Tap(GameObject go) { Press(go); Release(go); }
-		public static void Press(GameObject go) { Send(go, "OnMouseDown"); }
-		public static void Release(GameObject go) { Send(go, "OnMouseUp"); }
+		public static void Press(GameObject go) { StartPending(); Send(go, "OnMouseDown"); }
+		public static void Release(GameObject go) { StartPending(); Send(go, "OnMouseUp"); }
 		public static void Key(KeyCode key, bool held) { if (held) keys.Add(key); else keys.Remove(key); }
 
 		internal static List<GameObject> Active() { return objects.Where(go => go.activeInHierarchy).ToList(); }

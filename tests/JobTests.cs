@@ -282,7 +282,6 @@ public class JobTests : GameTest
 	public void Job19_AHundredTapsOnTheSettingSecretSetFlag52()
 	{
 		Tap("MenuBtnSetting");
-		Step();
 		for (int i = 0; i < 99; i++) Tap("MSetting/btnMSettingUra");
 		Assert.Equal(0, mainMgr.flag[52]);
 		Tap("MSetting/btnMSettingUra");
@@ -302,7 +301,6 @@ public class JobTests : GameTest
 		string Movie(ShowResult? ad)
 		{
 			mainMgr.ShowMAdstreasure();
-			Step();
 			if (ad != null) Advertisement.Ready(ad.Value);
 			Tap("MAdstreasure/BtnMovie");
 			string message = DialogManager.Instance.message;
