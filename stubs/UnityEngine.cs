@@ -284,7 +284,7 @@ namespace UnityEngine
 		{
 			for (int n = 0; n < count; n++)
 			{
-				List<MonoBehaviour> list = Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
+				List<MonoBehaviour> list = Behaviours();
 				StartPending(list);
 				foreach (MonoBehaviour b in list) if (Live(b) && b.started) Call(b, "FixedUpdate");
 				foreach (MonoBehaviour b in list) if (Live(b) && b.started) Call(b, "Update");
@@ -299,11 +299,11 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list) if (Live(b) && !b.started) { b.started = true; Call(b, "Start"); }
 		}
 
-		static void StartPending() { StartPending(Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList()); }
+		static List<MonoBehaviour> Behaviours() { return Active().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList(); }
 
 		public static void Tap(GameObject go) { Press(go); Release(go); }
-		public static void Press(GameObject go) { StartPending(); Send(go, "OnMouseDown"); }
-		public static void Release(GameObject go) { StartPending(); Send(go, "OnMouseUp"); }
+		public static void Press(GameObject go) { StartPending(Behaviours()); Send(go, "OnMouseDown"); }
+		public static void Release(GameObject go) { StartPending(Behaviours()); Send(go, "OnMouseUp"); }
 		public static void Key(KeyCode key, bool held) { if (held) keys.Add(key); else keys.Remove(key); }
 
 		internal static List<GameObject> Active() { return objects.Where(go => go.activeInHierarchy).ToList(); }
