@@ -201,7 +201,7 @@ public class Enemy : MonoBehaviour
 			if(timer%3==0) {
 				_renderer.enabled=!_renderer.enabled;
 			}
-			if(timer>26) {
+			if(timer==27) {
 				EnemyFinish();
 				Destroy(base.gameObject);
 			}

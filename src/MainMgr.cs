@@ -1172,7 +1172,7 @@ public class MainMgr : MonoBehaviour  {
         // max(3, 5) = 5. This formula must stay identical to the one in CompleteMAdstreasure or
         // the label will not match the amount granted.
         long get_crystal = 1 + (int)(player.reborn_num / 10);
-        long get_crystal_rate = (int)(player.crystal * 0.005);
+        long get_crystal_rate = (long)(player.crystal * 0.005);
         if(get_crystal < get_crystal_rate) {
             get_crystal = get_crystal_rate;
         }
@@ -1202,7 +1202,7 @@ public class MainMgr : MonoBehaviour  {
         // Same formula as RefreshMAdstreasure, so the granted amount matches the label the player
         // saw. Example: reborn_num 0 and crystal 100 give max(1, 0) = 1.
         long get_crystal = 1 + (int)(player.reborn_num / 10);
-        long get_crystal_rate = (int)(player.crystal * 0.005);
+        long get_crystal_rate = (long)(player.crystal * 0.005);
         if(get_crystal < get_crystal_rate) {
             get_crystal = get_crystal_rate;
         }

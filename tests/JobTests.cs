@@ -317,6 +317,11 @@ public class JobTests : GameTest
 		Assert.Equal(1, player.crystal);
 		Assert.Equal("1", PlayerPrefs.GetString("player_crystal"));
 		Assert.Null(DialogManager.Instance.message);
+		player.crystal = 1000000000000;
+		mainMgr.ShowMAdstreasure();
+		Assert.Equal("5,000,000,000", Text("MAdstreasureLabel3"));
+		Assert.Equal("I got a crystal.", Movie(ShowResult.Finished));
+		Assert.Equal(1005000000000, player.crystal);
 	}
 
 	[Fact]
