@@ -48,9 +48,9 @@ public class EnemyBoss : Enemy
 			if(def<temp_def) {
 				def=mainMgr.max;
 			}
-			hp_max=(long)(mainMgr.max);
-			hp=(long)(mainMgr.max);
-			speed=(long)player.speed;
+			hp_max=mainMgr.max;
+			hp=mainMgr.max;
+			speed=player.speed;
 		}
 		if(mainMgr.bgmKind!="boss") {
 			mainMgr.bgmKind="boss";

@@ -15,7 +15,7 @@ public class MagicMenuFire : MagicMenu
 						string pre="SlashB";
 						GameObject obj=(GameObject)Resources.Load("Prefabs/Common/"+pre);
 						if(obj!=null) {
-							GameObject go=Instantiate(obj) as GameObject;
+							GameObject go=Instantiate(obj);
 							Vector3 v=base.transform.position;
 							go.transform.position=v;
 						}

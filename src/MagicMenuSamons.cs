@@ -36,15 +36,15 @@ public class MagicMenuSamons : MagicMenu
 							long temp_hp=Convert.ToInt64(dr2["hp"]);
 							// The hp cut from num_item[44] affects only current hp; hp_max keeps
 							// the table value.
-							long num=(long)(((double)temp_hp/10000d)*(long)(mainMgr.num_item[44]));
+							long num=(long)(((double)temp_hp/10000d)*mainMgr.num_item[44]);
 							temp_hp=temp_hp-num;
-							GameObject go=Instantiate(obj) as GameObject;
+							GameObject go=Instantiate(obj);
 							Enemy _enemy=go.GetComponent<Enemy>();
 							_enemy.enemy_code=((string)dr2["enemy_code"]);
 							_enemy.enemyName=((string)dr2["name_en"]);
 							_enemy.level=Convert.ToInt64(dr2["level"]);
 							_enemy.hp_max=Convert.ToInt64(dr2["hp"]);
-							_enemy.hp=(long)temp_hp;
+							_enemy.hp=temp_hp;
 							_enemy.str=Convert.ToInt64(dr2["str"]);
 							_enemy.def=Convert.ToInt64(dr2["def"]);
 							_enemy.speed=Convert.ToInt64(dr2["speed"]);
