@@ -332,8 +332,7 @@ public class Enemy : MonoBehaviour
 					GameObject obj=(GameObject)Resources.Load("Prefabs/Common/"+pre);
 					if(obj!=null) {
 						GameObject go=Instantiate(obj);
-						Vector3 v=base.transform.position;
-						go.transform.position=v;
+						go.transform.position=base.transform.position;
 						go.transform.localScale=new Vector3(1.5f,1.5f,1f);
 					}
 				}
@@ -355,8 +354,7 @@ public class Enemy : MonoBehaviour
 					GameObject obj=(GameObject)Resources.Load("Prefabs/Common/Slash");
 					if(obj!=null) {
 						GameObject go=Instantiate(obj);
-						Vector3 v=player.transform.position;
-						go.transform.position=v;
+						go.transform.position=player.transform.position;
 					}
 				}
 				player.hp-=dmg;

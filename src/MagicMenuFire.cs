@@ -16,8 +16,7 @@ public class MagicMenuFire : MagicMenu
 						GameObject obj=(GameObject)Resources.Load("Prefabs/Common/"+pre);
 						if(obj!=null) {
 							GameObject go=Instantiate(obj);
-							Vector3 v=base.transform.position;
-							go.transform.position=v;
+							go.transform.position=base.transform.position;
 						}
 						long dmg=player.str-_enemy.def;
 						if(dmg<=0) {

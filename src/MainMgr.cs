@@ -583,7 +583,7 @@ public class MainMgr : MonoBehaviour  {
     public void DispIcon(string name) {
         GameObject prefabs = (GameObject)Resources.Load ("Prefabs/Icon/" + name);
         if(prefabs) {
-            GameObject obj = Instantiate (prefabs);
+            Instantiate (prefabs);
         }
     }
 
@@ -714,8 +714,7 @@ public class MainMgr : MonoBehaviour  {
     // ワープ移動
     public void MoveWarp() {
         // Uses the next_floor already set elsewhere; this method only starts the forward fade.
-        string move_back = "front";
-        move_mode = move_back;
+        move_mode = "front";
         head_left_message = string.Empty;
         player.RefreshTextParams();
         isActive = false;
@@ -975,12 +974,7 @@ public class MainMgr : MonoBehaviour  {
     public void MItemSelectClear() {
         GameObject obj = GameObject.Find("MItem/MItemSelector");
         if(obj) {
-            Vector3 v;
-            v = new Vector3 ();
-            v.x = 0.0f;
-            v.y = 999.0f;
-            v.z = 0.0f;
-            obj.transform.position = v;
+            obj.transform.position = new Vector3 (0.0f, 999.0f, 0.0f);
         }
     }
 
