@@ -50,8 +50,7 @@ public class MagicMenu : MonoBehaviour
 
 	protected virtual void setSpanTicks()
 	{
-		// One second is 10,000,000 DateTime ticks.
-		spanTicks=10000000L*spanSecond;
+		spanTicks=TimeSpan.TicksPerSecond*spanSecond;
 	}
 
 	private void Update()
@@ -60,7 +59,7 @@ public class MagicMenu : MonoBehaviour
 			long nowTicks=DateTime.Now.Ticks;
 			long restTicks=targetTicks-nowTicks;
 			// Integer division truncates, so the +1 shows 5 through 1 and never shows 0.
-			double restSec=restTicks/10000000L;
+			double restSec=restTicks/TimeSpan.TicksPerSecond;
 			TextTicks.text=(restSec+1).ToString();
 			if(restTicks<=0) {
 				goActive();
