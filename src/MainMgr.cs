@@ -623,33 +623,31 @@ public class MainMgr : MonoBehaviour  {
     }
     // 移動その2
     public void MoveSlow(string mmode, int cnt) {
-        {
-            for(int i = 0; i < cnt; i++) {
-                bool isMove = false;
-                // Single quotes in floor_code are doubled so the value stays a valid SQL string
-                // literal.
-                DataTable table = Tool.mainDB.ExecuteQuery("SELECT * FROM event WHERE floor_code = '" + floor_code.Replace("'", "''") + "' AND distance = " + distance.ToString());
-                foreach(DataRow row in table.Rows) {
-                    // An event row with move_back in the form "FLOOR-DISTANCE" jumps straight to
-                    // that spot; a later matching row overwrites an earlier one.
-                    if(row["move_back"] != null && (string)row["move_back"] != string.Empty && (string)row["move_back"] != "none") {
-                        string move_back = (string)row["move_back"];
-                        // Expects exactly one '-' between floor and distance; a missing part or
-                        // non-numeric distance throws.
-                        string[] arr = move_back.Split('-');
-                        floor_code = arr[0];
-                        distance = int.Parse(arr[1]);
-                        isMove = true;
-                    }
+        for(int i = 0; i < cnt; i++) {
+            bool isMove = false;
+            // Single quotes in floor_code are doubled so the value stays a valid SQL string
+            // literal.
+            DataTable table = Tool.mainDB.ExecuteQuery("SELECT * FROM event WHERE floor_code = '" + floor_code.Replace("'", "''") + "' AND distance = " + distance.ToString());
+            foreach(DataRow row in table.Rows) {
+                // An event row with move_back in the form "FLOOR-DISTANCE" jumps straight to
+                // that spot; a later matching row overwrites an earlier one.
+                if(row["move_back"] != null && (string)row["move_back"] != string.Empty && (string)row["move_back"] != "none") {
+                    string move_back = (string)row["move_back"];
+                    // Expects exactly one '-' between floor and distance; a missing part or
+                    // non-numeric distance throws.
+                    string[] arr = move_back.Split('-');
+                    floor_code = arr[0];
+                    distance = int.Parse(arr[1]);
+                    isMove = true;
                 }
-                // Without a jump the player steps back one distance. Floor "A" never goes below 1
-                // and stops the loop early; other floors are not clamped here.
-                if(!isMove) {
-                    distance--;
-                    if(floor_code == "A" && distance < 1) {
-                        distance = 1;
-                        break;
-                    }
+            }
+            // Without a jump the player steps back one distance. Floor "A" never goes below 1
+            // and stops the loop early; other floors are not clamped here.
+            if(!isMove) {
+                distance--;
+                if(floor_code == "A" && distance < 1) {
+                    distance = 1;
+                    break;
                 }
             }
         }
