@@ -13,13 +13,13 @@ public class MagicMenuEscape : MagicMenu
 			return;
 		}
 		Sound.PlaySe("se_mescape",20);
-		// Escape speed is 50 minus num_item[59], never below 1.
-		long ad=50-mainMgr.num_item[59];
-		if(ad<=1) {
-			ad=1;
+		// Escape goes back 50 minus num_item[59] spots, never fewer than 1.
+		long cnt=50-mainMgr.num_item[59];
+		if(cnt<=1) {
+			cnt=1;
 		}
 		mainMgr.isForcedMoveFade=true;
-		mainMgr.MoveSlow("back",(int)ad);
+		mainMgr.MoveSlow("back",(int)cnt);
 		mainMgr.DispIcon("IconBack2");
 		goNotActive();
 	}
